@@ -19,7 +19,11 @@ namespace UnityEngine.UI
 
 	public class Slider : Component
 	{
-		public float value, minValue, maxValue;
+		float current;
+		public float minValue, maxValue = 1;
+
+		/// <summary>Kept between minValue and maxValue, as a slider does.</summary>
+		public float value { get => current; set => current = Math.Clamp (value, minValue, maxValue); }
 	}
 
 	public class Button : Component
