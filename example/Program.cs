@@ -25,10 +25,14 @@ public static class Program
 		Console.WriteLine (Screen ());
 		for (string line; (line = Console.ReadLine ()) != null;) {
 			string[] command = line.Trim ().Split (' ', 2);
-			if (command [0] == "wait")
-				Host.Run (float.Parse (command [1], CultureInfo.InvariantCulture));
-			else if (command [0] == "click" && !Click (command [1]))
-				Console.WriteLine ("no active button at " + command [1]);
+			try {
+				if (command [0] == "wait")
+					Host.Run (float.Parse (command [1], CultureInfo.InvariantCulture));
+				else if (command [0] == "click" && !Click (command [1]))
+					Console.WriteLine ("no active button at " + command [1]);
+			} catch (Exception e) {
+				Debug.Log (e); // as the engine logs what a script throws, and goes on
+			}
 			Console.WriteLine (Screen ());
 		}
 	}
