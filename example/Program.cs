@@ -123,7 +123,7 @@ public static class Program
 		return end;
 	}
 
-	/* Chat: grid cells 0 to 6, each holding a chat: profile, number, message, an empty object, respond panel */
+	/* Chat: grid cells 0 to 5, each holding a chat: profile, number, message, an empty object, respond panel */
 	static MonoBehaviour Chat (Transform canvas)
 	{
 		var game = canvas.gameObject.AddComponent<GameManager> ();
@@ -131,7 +131,7 @@ public static class Program
 		game.txt_score = Add (canvas, "Score", "Score :0").GetComponent<Text> ();
 		game.gridList = Add (canvas, "List");
 		game.gridList.tag = "List";
-		for (int i = 0; i < 7; i++) {
+		for (int i = 0; i < 6; i++) {
 			GameObject chat = Add (Add (game.gridList.transform, "" + i).transform, "chat");
 			chat.AddComponent<Button> ();
 			Add (chat.transform, "profile").AddComponent<Image> ();

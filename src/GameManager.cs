@@ -118,6 +118,16 @@ public class GameManager : MonoBehaviour
 			currentNumber.Add (rand_number);
 			currentMessage.Add (rand_message);
 
+			// 6 list only pls
+			// A seventh entry is not shown: it is dropped following the second delay, so the lists
+			// hold at most six entries, one a grid slot.
+			if (currentNumber.Count > 6) {
+				yield return new WaitForSeconds (delay);
+				currentMessage.RemoveAt (currentMessage.Count - 1);
+				currentNumber.RemoveAt (currentNumber.Count - 1);
+				continue;
+			}
+
 			// display to screen
 			GameObject chat = chatList [currentNumber.Count - 1]; // back from 0
 			chat.SetActive (true);
@@ -177,14 +187,7 @@ public class GameManager : MonoBehaviour
 				
 			});
 
-			// 6 list only pls
 			yield return new WaitForSeconds (delay);
-			// After a seventh entry is added, the newest one is dropped following the second
-			// delay, so the lists hold at most six entries.
-			if (currentNumber.Count > 6) {
-				currentMessage.RemoveAt (currentMessage.Count - 1);
-				currentNumber.RemoveAt (currentNumber.Count - 1);
-			}
 		}
 	}
 

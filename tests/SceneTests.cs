@@ -43,7 +43,7 @@ public class ChatTests : SceneTest
 	{
 		Program.Click ($"Canvas/List/{(slot + 1) % 6}/chat"); // its panel closes when slot's opens
 		Assert.True (Program.Click ($"Canvas/List/{slot}/chat"));
-		Assert.Equal (new[] { slot }, Enumerable.Range (0, 7).Where (i => Program.Find ($"Canvas/List/{i}/chat/respond") != null));
+		Assert.Equal (new[] { slot }, Enumerable.Range (0, 6).Where (i => Program.Find ($"Canvas/List/{i}/chat/respond") != null));
 		Assert.True (Program.Click ($"Canvas/List/{slot}/chat/respond/{button}"));
 	}
 
@@ -52,11 +52,11 @@ public class ChatTests : SceneTest
 	/* Slots 0 to 5 show senders in order and no more; every chat shown has its sender's profile */
 	static void AssertChatsShow (List<string> senders)
 	{
-		for (int i = 0; i < 7; i++) {
+		for (int i = 0; i < 6; i++) {
 			GameObject chat = Program.Find ($"Canvas/List/{i}/chat");
 			if (i < senders.Count)
 				Assert.Equal (senders [i], Text ($"Canvas/List/{i}/chat/number"));
-			else if (i < 6)
+			else
 				Assert.Null (chat);
 			if (chat != null) {
 				string profile = Text ($"Canvas/List/{i}/chat/number") switch {
@@ -72,7 +72,7 @@ public class ChatTests : SceneTest
 	{
 		GameManager game = StartRound ();
 		Assert.Equal ("25", Text ("Canvas/Time"));
-		// From 5 s on, ShowList adds a seventh entry and drops it again every 0.6 s; sampled after each drop.
+		// From 5 s on, ShowList adds a seventh entry, unshown, and drops it again every 0.6 s; sampled after each drop.
 		for (int step = 0; step < 20; step++, Host.Run (0.6f)) {
 			Assert.Equal (6, game.currentNumber.Count);
 			AssertChatsShow (game.currentNumber);
